@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Unity.Cinemachine;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 public class Parrallax : MonoBehaviour
 {
