@@ -97,16 +97,14 @@ public class ButtonHover : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     }
 
     /// <summary>
-    /// The step is deltaTime / time, so it adds up to 1 over about time squared seconds, not time
-    /// seconds: with time 0.5, each second adds 2 and the loop ends after about 0.5 s; with time 2,
-    /// each second adds 0.5 and it takes about 4 s.
+    /// The step is deltaTime / time, so timer is the fraction done and reaches 1 after time seconds.
     /// </summary>
     private IEnumerator ScaleButton(Vector3 from, Vector3 to, float time)
     {
         float timer = 0;
         Vector3 trueFrom = transform.localScale;
 
-        while (timer <= time)
+        while (timer < 1)
         {
             timer += Time.deltaTime / time;
             // The target is offset by (to - from) from the live scale; because from is also read

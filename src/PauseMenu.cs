@@ -24,6 +24,8 @@ public class PauseMenu : MonoBehaviour
             Time.timeScale = 0.00001f;
             isPaused = true;
         }
+        // The player sets the time scale every frame, so it rests while the game is paused.
+        FindAnyObjectByType<PlayerScript>().enabled = !isPaused;
     }
 
     /// <summary>
@@ -51,6 +53,7 @@ public class PauseMenu : MonoBehaviour
     }
     public void ReturnToMainMenu()
     {
+        Time.timeScale = 1f;
         SceneManager.LoadScene("MainMenu");
     }
 

@@ -178,8 +178,8 @@ public class PlayerScript : MonoBehaviour
 
         CheckMouseButton();
 
-        // This runs every frame, so any timeScale set elsewhere is overwritten here by _gameSpeed,
-        // which OnDash sets to 0.2 or 1.
+        // This runs every frame, so timeScale follows _gameSpeed, which OnDash sets to 0.2 or 1;
+        // PauseMenu disables this script while the game is paused.
         Time.timeScale = _gameSpeed;
         if (!_inDash)
         {
