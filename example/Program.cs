@@ -18,6 +18,9 @@ public static class Program
 {
     const float Frame = 1f / 60;
 
+    /// <summary>The object that the pointer stays over, from `point` until the next `mouse`.</summary>
+    static GameObject pointed;
+
     public static void Main()
     {
         Start(0);
@@ -33,7 +36,14 @@ public static class Program
     {
         Engine.Reset();
         Scenes.Register();
+        pointed = null;
         SceneManager.LoadScene(scene);
+        Step();
+    }
+
+    static void Step()
+    {
+        if (pointed) Input.mousePosition = Camera.main.WorldToScreenPoint(pointed.transform.position);
         Engine.Step(Frame);
     }
 
@@ -41,30 +51,33 @@ public static class Program
     {
         var words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
-        var target = words.Length > 1 ? GameObject.Find(words[1]) : null;
+        GameObject Target() => GameObject.Find(words[1]) ?? throw new ArgumentException("no active object " + words[1]);
         var pointer = new PointerEventData();
         switch (words[0])
         {
-            case "mouse": Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2])); break;
-            case "point": Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position); break;
+            case "mouse":
+                pointed = null;
+                Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2])); break;
+            case "point": pointed = Target(); break;
             case "lmb": Input.buttonsDown.Add(0); break;
             case "rmb": Input.buttonsDown.Add(1); break;
             case "key": Input.keysDown.Add(Enum.Parse<KeyCode>(words[1])); break;
             case "move": Object.FindAnyObjectByType<PlayerInput>().Send("Move", new Vector2(float.Parse(words[1]), float.Parse(words[2]))); break;
-            case "enter": target.GetComponent<IPointerEnterHandler>().OnPointerEnter(pointer); break;
-            case "exit": target.GetComponent<IPointerExitHandler>().OnPointerExit(pointer); break;
+            case "enter": Target().GetComponent<IPointerEnterHandler>().OnPointerEnter(pointer); break;
+            case "exit": Target().GetComponent<IPointerExitHandler>().OnPointerExit(pointer); break;
             case "click":
-                target.GetComponent<IPointerDownHandler>()?.OnPointerDown(pointer);
-                target.GetComponent<IPointerUpHandler>()?.OnPointerUp(pointer);
-                target.GetComponent<Button>()?.onClick?.Invoke();
+                var button = Target();
+                button.GetComponent<IPointerDownHandler>()?.OnPointerDown(pointer);
+                button.GetComponent<IPointerUpHandler>()?.OnPointerUp(pointer);
+                button.GetComponent<Button>()?.onClick?.Invoke();
                 break;
             case "wait":
-                for (int i = (int)Math.Round(float.Parse(words[1]) / Frame); i > 0 && !Engine.quit; i--) Engine.Step(Frame);
+                for (int i = (int)Math.Round(float.Parse(words[1]) / Frame); i > 0 && !Engine.quit; i--) Step();
                 return;
             case "state": State(); return;
             default: throw new ArgumentException("no such command");
         }
-        Engine.Step(Frame);
+        Step();
     }
 
     static void State()

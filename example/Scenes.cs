@@ -146,7 +146,7 @@ public static class Scenes
         player.AddComponent<CircleCollider2D>();
         script._rb = player.AddComponent<Rigidbody2D>();
         script._rb.gravityScale = 0;
-        script._rb.linearDamping = 2;
+        script._rb.linearDamping = 5;
         script._spriteRend = player.AddComponent<SpriteRenderer>();
         script._spriteRend.sprite = script._normalSprite = new Sprite("Diver");
         script._punchSprite = new Sprite("DiverPunch");
