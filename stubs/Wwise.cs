@@ -16,6 +16,5 @@ namespace AK.Wwise
         public static readonly Dictionary<(GameObject, string), float> values = new Dictionary<(GameObject, string), float>();
         public string Name;
         public void SetValue(GameObject gameObject, float value) => values[(gameObject, Name)] = value;
-        public float GetValue(GameObject gameObject) => values[(gameObject, Name)];
     }
 }
