@@ -428,13 +428,13 @@ public class FishScript : MonoBehaviour
 
         yield return new WaitForSeconds(0.1f);
 
-        // The loop has no yield, so it runs within one frame: force is added repeatedly until the
-        // summed deltaTime reaches 1.
+        // Force is added once a frame until the summed deltaTime reaches 1, a push over a second.
         while(_timer < 1f)
         {
             _playerScript._rb.AddForce(((_prevPos - _target.transform.position).normalized) * 20f ,ForceMode2D.Force);
 
             _timer += Time.deltaTime;
+            yield return null;
         }
 
         yield return null;

@@ -44,7 +44,10 @@ public class RuleTests : Play
         Assert.Contains("wwise PIndicatorRC on Player", Printed);
         Assert.Contains("wwise PPlayHurt on Player", Printed);
         Assert.Equal(2, Get<FishScript>("NormalFish")._fishhealth);
-        Assert.True(Player._rb.linearVelocity.x > 0);
+        var pushed = Player._rb.linearVelocity.x;
+        Assert.True(pushed > 0);
+        Do("wait 0.5");
+        Assert.True(Player._rb.linearVelocity.x > pushed, "the push goes on over a second");
 
         Do("point SmallFish", "lmb", "wait 2");
         Assert.Equal(2, Printed.Split("wwise PPlayHurt").Length - 1);
