@@ -141,7 +141,8 @@ public class MenuManager : MonoBehaviour
                 if (_startSequence != null)
                     yield return new WaitForSeconds(26.6f);
 
-                blackScreen.SetActive(true);
+                if (blackScreen)
+                    blackScreen.SetActive(true);
                 try
                 {
                     _startSequence.Stop();

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -59,6 +60,12 @@ public class JobTests : Play
         Assert.NotNull(GameObject.Find("BlackScreen"));
         Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         Do("wait 1");
+        Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
+
+        // A menu without a black screen still loads the game.
+        Start(0);
+        typeof(MenuManager).GetField("blackScreen", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(MenuManager._instance, null);
+        Do("click Start", "wait 31");
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
     }
 
