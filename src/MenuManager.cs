@@ -100,11 +100,12 @@ public class MenuManager : MonoBehaviour
 
         _startParticle.transform.position = _target.position;
         _startParticle.Play();
-        // Fish buttons only pop and return; no scene loads.
+        // Fish buttons only pop and return; no scene loads, so the glove follows the cursor again.
         if (_isJustFish)
         {
             Destroy(_target.gameObject);
             AudioManager._instance.PlayAudio(AudioEvent.MPlayPressStartGame, gameObject);
+            _moveFist = true;
         }
         else
         {
