@@ -34,7 +34,7 @@ public static class Scenes
         return gameObject;
     }
 
-    static void Set(object component, string field, object value) =>
+    public static void Set(object component, string field, object value) =>
         component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
 
     static SpriteRenderer Renderer(string name, float x = 0, float y = 0)

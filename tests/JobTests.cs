@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -64,7 +63,7 @@ public class JobTests : Play
 
         // A menu without a black screen still loads the game.
         Start(0);
-        typeof(MenuManager).GetField("blackScreen", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(MenuManager._instance, null);
+        Scenes.Set(MenuManager._instance, "blackScreen", null);
         Do("click Start", "wait 31");
         Assert.Equal("GameScene", SceneManager.GetActiveScene().name);
     }
