@@ -47,9 +47,9 @@ public class MenuManager : MonoBehaviour
         // cursor.
         Vector3 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-        Vector2 _pop = new Vector2(mousePosition.x, mousePosition.y);
+        Vector2 _mousePoint = new Vector2(mousePosition.x, mousePosition.y);
 
-        RaycastHit2D hit = Physics2D.Raycast(_pop, Vector2.zero, 999f);
+        RaycastHit2D hit = Physics2D.Raycast(_mousePoint, Vector2.zero, 999f);
 
         // Clicking the K once turns on its gravity; _KAllreadyClicked keeps it from restarting.
         if (hit.collider != null && hit.collider.gameObject == _theK && !_KAllreadyClicked)
@@ -65,8 +65,8 @@ public class MenuManager : MonoBehaviour
         if (_moveFist && _gloveMover != null)
         {
             // The glove follows only the cursor height; the shadow moves at a tenth of that.
-            _gloveMover.transform.position = new Vector3(_gloveMover.transform.position.x, _pop.y, _gloveMover.transform.position.z);
-            _shadow.transform.position = new Vector3(_gloveMover.transform.position.x, _pop.y / 10, _gloveMover.transform.position.z);
+            _gloveMover.transform.position = new Vector3(_gloveMover.transform.position.x, _mousePoint.y, _gloveMover.transform.position.z);
+            _shadow.transform.position = new Vector3(_gloveMover.transform.position.x, _mousePoint.y / 10, _gloveMover.transform.position.z);
         }
     }
     private IEnumerator LetTheKFall()
