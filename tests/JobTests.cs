@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>One test a job of ../shared/PLAN.md, in its order.</summary>
+/// <summary>One test for each job the scripts offer, from the menu into the game.</summary>
 public class JobTests : Play
 {
     [Fact]
